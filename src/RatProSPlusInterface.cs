@@ -704,8 +704,8 @@ namespace RATProSPlus
          // the list stays empty and OK writes nothing.
          int currentSlot = this.SelectedProfile;
          // Each case mirrors the slot defaults used by the reset builders: red with breathing for
-         // 0, red with no effect for 1, and blue with no effect for 2. Case 3 sets breathing here,
-         // unlike the builders.
+         // 0, red with no effect for 1, blue with no effect for 2, and red plus blue with no effect
+         // for 3.
          switch(currentSlot)
          {
             case 0:
@@ -791,7 +791,7 @@ namespace RATProSPlus
                LedEffect effect = new LedEffect();
                effect.Brightness = 0x00FF;
                effect.Speed = 0x0FA0;
-               effect.CurrentEffectType = LedEffect.EffectType.Breathing;
+               effect.CurrentEffectType = LedEffect.EffectType.None;
 
                packetBuffer = new byte[5];
                packetBuffer[0] = 0xfe;
