@@ -144,10 +144,10 @@ namespace Saitek.Branding.Mainstream.Models.Device
          this.Enabled = enabled;
       }
 
-      public int X { get; set; }
+      public int X { get; private set; }
 
-      public int Y { get; set; }
+      public int Y { get; private set; }
 
-      public bool Enabled { get; set; }
+      public bool Enabled { get; private set; }
    }
 }

@@ -1,6 +1,6 @@
 //*****************************************************************************
 // Stand-in for the host framework's Saitek.RATPro.RatProInterface, the base of a
-// RAT mouse's device interface: the members the device interface calls, and the
+// mouse's device interface: the members the device interface calls, and the
 // profile event handlers it registers.
 //*****************************************************************************
 namespace Saitek.RATPro
@@ -16,7 +16,7 @@ namespace Saitek.RATPro
 
    //*****************************************************************************
    /// <summary>
-   /// RAT Pro device interface base class
+   /// Device interface base class
    /// </summary>
    //*****************************************************************************
    public abstract class RatProInterface

@@ -5,7 +5,7 @@ namespace RATProSPlus.Models
 
    //*****************************************************************************
    /// <summary>
-   /// Settings of the RAT Pro S+ sensor
+   /// Settings of the mouse's sensor
    /// </summary>
    //*****************************************************************************
    public class SensorSettings : ISensorSettings
