@@ -479,6 +479,9 @@ namespace RATProSPlus
          ProfileEvents.EventsInstance.Events.ProfileRenamed.Register(this.Event_ProfileRenamed);
          ProfileEvents.EventsInstance.Events.Command_DeleteProfile.Register(this.Event_DeleteProfile);
          ProfileEvents.EventsInstance.Events.NewProfileData.Register(this.Event_Rat8NewProFileData);
+         // The constructor has registered the save handler already; it is removed first so that
+         // one save command saves once.
+         ProfileEvents.EventsInstance.Events.Command_SaveProfile.Unregister(this.Event_SaveProfile);
          ProfileEvents.EventsInstance.Events.Command_SaveProfile.Register(this.Event_SaveProfile);
       }
 

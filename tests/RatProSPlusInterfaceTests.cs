@@ -88,15 +88,15 @@ namespace RATProSPlus.Tests
          this.events.NewProfileData.Invoke(new NewProfileDataArgs(new[] { new byte[] { 0x12 } }));
          this.events.Command_DeleteProfile.Invoke(new NoArgs());
          this.events.ProfileRenamed.Invoke(new NoArgs());
+         this.events.Command_SaveProfile.Invoke(new NoArgs());
          Assert.Empty(this.device.Packets);
          Assert.False(File.Exists(this.path));
+         Assert.Empty(this.log);
 
-         // The constructor's own save handler stays; Initialize adds a second one.
-         this.events.Command_SaveProfile.Invoke(new NoArgs());
-         Assert.Single(this.log);
+         // Initialized again, one save command saves once.
          this.ratPro.Initialize();
          this.events.Command_SaveProfile.Invoke(new NoArgs());
-         Assert.Equal(3, this.log.Count);
+         Assert.Single(this.log);
       }
 
       [Fact]
@@ -118,7 +118,7 @@ namespace RATProSPlus.Tests
       {
          this.events.Command_SaveProfile.Invoke(new NoArgs());
 
-         Assert.Equal("preview, file written: False", this.log[0]);
+         Assert.Equal(new[] { "preview, file written: False" }, this.log);
          XElement root = XDocument.Load(this.path).Root;
          Assert.Equal("RATProSPlus", root.Name.LocalName);
          Assert.Equal(8, root.Elements().Count());
