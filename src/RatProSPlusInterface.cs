@@ -371,7 +371,7 @@ namespace RATProSPlus
          DpiValues dpiValues = new DpiValues(50);
          dpiValues.Add(new DpiValue(800, 800, true));
          dpiValues.Add(new DpiValue(1600, 1600, true));
-         dpiValues.Add(new DpiValue(3200, 3200, true));
+         dpiValues.Add(new DpiValue(7200, 7200, true));
          // Command byte at index 0 and the DPI data from offset 1, so the buffer is one byte
          // longer than the values' Size.
          settingPacket = new byte[dpiValues.Size + 0x01];

@@ -145,6 +145,8 @@ namespace RATProSPlus.Tests
          Assert.Equal("0A" + new string('0', 32), Hex(this.device.Packets[2]));
          // The feature map: header, then DPI on button 5, SR on 4, both reserved keys on FF.
          Assert.Equal("0106010005010402FF03FF", Hex(this.device.Packets[3]));
+         // The DPI levels are the reset defaults that CurrentValues shows: 800, 1600 and 7200.
+         Assert.Equal("12" + "1000100001" + "2000200001" + "9000900001", Hex(this.device.Packets[6]));
       }
 
       [Theory]
