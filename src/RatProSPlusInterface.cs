@@ -345,7 +345,7 @@ namespace RATProSPlus
             byte[] assignmentPacket = new byte[packet.Length + 0x03];
             assignmentPacket[0x00] = 0x01;
             assignmentPacket[0x01] = 0x06;
-            assignmentPacket[0x02] = (byte)0x01;
+            assignmentPacket[0x02] = 0x01;
             for (int index = 0; index < packet.Length; ++index)
             {
                assignmentPacket[index + 0x03] = packet[index];
@@ -556,7 +556,7 @@ namespace RATProSPlus
               byte[] assignmentPacket = new byte[packet.Length + 0x03];
               assignmentPacket[0x00] = 0x01;
               assignmentPacket[0x01] = 0x06;
-              assignmentPacket[0x02] = (byte)0x01;
+              assignmentPacket[0x02] = 0x01;
               for (int index = 0; index < packet.Length; ++index)
               {
                  assignmentPacket[index + 0x03] = packet[index];
