@@ -46,9 +46,9 @@ namespace RATProSPlus
       /// <param name="button">The button id</param>
       /// <param name="key">The feature key</param>
       //*****************************************************************************
-      public void SetFeatureAssignment(byte button, byte key)
+      public void SetFeatureAssignment(RatProSPlusInterface.ButtonId button, byte key)
       {
-         this.m_assignments[key] = button;
+         this.m_assignments[key] = (byte)button;
       }
 
       //*****************************************************************************

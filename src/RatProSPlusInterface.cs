@@ -329,12 +329,11 @@ namespace RATProSPlus
          // Build dpi button default.
          FeatureMapping defFeatureMap = 
             new FeatureMapping(ButtonId.UnSelected);
-         // Index 0x05 matches ButtonId.DpiCycle and 0x04 matches ButtonId.PrecisionAimButton. Both
-         // reserved keys get 0xFF.
-         defFeatureMap.SetFeatureAssignment(0x05, FeatureMapping.BUTTON_ID_DPI);
-         defFeatureMap.SetFeatureAssignment(0x04, FeatureMapping.BUTTON_ID_SR);
-         defFeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
-         defFeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
+         // Both reserved keys are left on no button.
+         defFeatureMap.SetFeatureAssignment(ButtonId.DpiCycle, FeatureMapping.BUTTON_ID_DPI);
+         defFeatureMap.SetFeatureAssignment(ButtonId.PrecisionAimButton, FeatureMapping.BUTTON_ID_SR);
+         defFeatureMap.SetFeatureAssignment(ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
+         defFeatureMap.SetFeatureAssignment(ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
 
 
          // Add dpi button default assignment.
@@ -545,10 +544,10 @@ namespace RATProSPlus
            FeatureMapping defFeatureMap = 
               new FeatureMapping(ButtonId.UnSelected);
             // Same assignments as in GetClearProfilePackets, set in a different order.
-            defFeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
-            defFeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
-           defFeatureMap.SetFeatureAssignment(0x04, FeatureMapping.BUTTON_ID_SR);
-           defFeatureMap.SetFeatureAssignment(0x05, FeatureMapping.BUTTON_ID_DPI);  
+            defFeatureMap.SetFeatureAssignment(ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
+            defFeatureMap.SetFeatureAssignment(ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
+           defFeatureMap.SetFeatureAssignment(ButtonId.PrecisionAimButton, FeatureMapping.BUTTON_ID_SR);
+           defFeatureMap.SetFeatureAssignment(ButtonId.DpiCycle, FeatureMapping.BUTTON_ID_DPI);  
 
            // Add precision shot button default assignment.
            foreach (byte[] packet in defFeatureMap.Serialize())
@@ -662,10 +661,10 @@ namespace RATProSPlus
 
          // The reserved keys and the DPI and SR buttons are set on the shared feature map before
          // the base class handles the new data.
-         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
-         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
-         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(0x05, FeatureMapping.BUTTON_ID_DPI);
-         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(0x04, FeatureMapping.BUTTON_ID_SR);
+         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
+         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
+         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(ButtonId.DpiCycle, FeatureMapping.BUTTON_ID_DPI);
+         this.m_sensorSettings.FeatureMap.SetFeatureAssignment(ButtonId.PrecisionAimButton, FeatureMapping.BUTTON_ID_SR);
 
 
          // call the old fashioned way of handling the packets until internal buttons are working

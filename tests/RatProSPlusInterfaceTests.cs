@@ -195,7 +195,7 @@ namespace RATProSPlus.Tests
          Assert.Equal(SupportedSensors.Rat, this.CallProtected("GetInstalledSensor", this.device));
          SensorSettings settings = (SensorSettings)this.ratPro.GetSensorSettings(SupportedSensors.Rat);
          Assert.Same(this.ratPro.GetSensorSettings(), settings);
-         settings.FeatureMap.SetFeatureAssignment(0x01, FeatureMapping.BUTTON_ID_DPI);
+         settings.FeatureMap.SetFeatureAssignment(RatProSPlusInterface.ButtonId.ScrollWheelClick, FeatureMapping.BUTTON_ID_DPI);
          settings.ResetGlobalSettings(this.device);
          Assert.Equal("0005010402FF03FF", Hex(settings.FeatureMap.Serialize().Single()));
       }

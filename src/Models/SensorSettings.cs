@@ -24,10 +24,10 @@ namespace RATProSPlus.Models
       //*****************************************************************************
       public void ResetGlobalSettings(ProfileDevice device)
       {
-         this.FeatureMap.SetFeatureAssignment(0x05, FeatureMapping.BUTTON_ID_DPI);
-         this.FeatureMap.SetFeatureAssignment(0x04, FeatureMapping.BUTTON_ID_SR);
-         this.FeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
-         this.FeatureMap.SetFeatureAssignment(0xFF, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
+         this.FeatureMap.SetFeatureAssignment(RatProSPlusInterface.ButtonId.DpiCycle, FeatureMapping.BUTTON_ID_DPI);
+         this.FeatureMap.SetFeatureAssignment(RatProSPlusInterface.ButtonId.PrecisionAimButton, FeatureMapping.BUTTON_ID_SR);
+         this.FeatureMap.SetFeatureAssignment(RatProSPlusInterface.ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON1);
+         this.FeatureMap.SetFeatureAssignment(RatProSPlusInterface.ButtonId.UnSelected, FeatureMapping.KEY_ID_RESERVED_BUTTON2);
       }
    }
 }
